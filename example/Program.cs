@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// Starts the game as the Unity player would: builds the scene, starts Mirror's host (or a client
@@ -23,7 +22,6 @@ public static class Program
         // EquipmentStats builds the weapon's texts as it calculates, after they are shown, so they
         // are filled from the second frame on.
         Scene.Play("2");
-        int Frame = 2;
         Console.WriteLine(Scene.PlayerStats.StatsInfoTMPText.text);
         Console.WriteLine(Scene.PlayerStats.StatsRequirementsTMPText.text);
 
@@ -39,8 +37,7 @@ public static class Program
                 Console.WriteLine("Cannot read the input line '" + Line + "': give a frame count, then controls such as leftStick=0,1 or buttonSouth");
                 continue;
             }
-            Frame += int.Parse(Line.Split(' ', StringSplitOptions.RemoveEmptyEntries)[0]);
-            Console.WriteLine("frame " + Frame + " " + Scene.Status());
+            Console.WriteLine(Scene.Status());
         }
         Scene.NetworkManager.StopHost();
     }

@@ -26,6 +26,7 @@ public class SoulslikeScene
     public ShrineScript[] Shrines;
     public GameObject EnemySpawnPoint;
     public NetworkManagerSoulslike NetworkManager;
+    public int Frame;
 
     public SoulslikeScene()
     {
@@ -249,6 +250,7 @@ public class SoulslikeScene
         for (int i = 0; i < frames; i++)
         {
             EngineLoop.RunFrame();
+            Frame++;
         }
         return true;
     }
@@ -266,7 +268,7 @@ public class SoulslikeScene
         {
             ActiveShrines += Shrine.IsActivated == true ? " " + Shrine.ShrineNumber : "";
         }
-        return "position " + PlayerContainer.transform.position
+        return "frame " + Frame + " position " + PlayerContainer.transform.position
             + " health " + Pool(PlayerStats.CurrentHealth, PlayerStats.MaxHealth)
             + " stamina " + Pool(PlayerStats.CurrentStamina, PlayerStats.MaxStamina)
             + " mana " + Pool(PlayerStats.CurrentMana, PlayerStats.MaxMana)
