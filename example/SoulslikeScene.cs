@@ -238,8 +238,12 @@ public class SoulslikeScene
             {
                 Button.isPressed = true;
             }
-            else if (Control is StickControl Stick && nameAndValue.Length == 2 && ReadStick(nameAndValue[1], Stick) == true)
+            else if (Control is StickControl Stick && nameAndValue.Length == 2)
             {
+                if (ReadStick(nameAndValue[1], Stick) == false)
+                {
+                    return false;
+                }
             }
             else
             {
