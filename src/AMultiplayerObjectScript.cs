@@ -106,6 +106,10 @@ public class AMultiplayerObjectScript : NetworkBehaviour
     [ClientRpc]
     void RpcDOSyncToClients(EnemyData[] TheEnemyData, PlayerData ThePlayerData)
     {
+        //The Host's Own Player Already Has These Enemies, Only The Other Players Show Them
+        if (isLocalPlayer == true)
+            return;
+
         DOSyncGeneral(TheEnemyData, ThePlayerData);
     }
 
@@ -114,9 +118,10 @@ public class AMultiplayerObjectScript : NetworkBehaviour
     //CLIENT FUNCTIONS ONLY
 
     //Each Player Can Only See Enemies From The Shared Scene: One Per Spawn Point, Plus Any Already Present
+    //Those Killed Here Still Count As Ragdolls, As The Other Player May Have Them Alive
     private int GetMaxShownEnemyCount()
     {
-        return GameObject.FindGameObjectsWithTag("EnemySpawnPoint").Length + GameObject.FindGameObjectsWithTag("Enemy").Length;
+        return GameObject.FindGameObjectsWithTag("EnemySpawnPoint").Length + GameObject.FindGameObjectsWithTag("Enemy").Length + GameObject.FindGameObjectsWithTag("Ragdoll").Length;
     }
 
     //For Each Player

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class BoxCollidingScript : MonoBehaviour
@@ -5,6 +6,9 @@ public class BoxCollidingScript : MonoBehaviour
 
     public bool IsColliding;
     public Collider TheCollidingObject;
+
+    //Every Collider Still Inside, So One Leaving Hands Back To Another That Stays
+    List<Collider> AllCollidingObjects = new List<Collider>();
 
     // Start is called before the first frame update
     void Start()
@@ -16,11 +20,14 @@ public class BoxCollidingScript : MonoBehaviour
     {
         IsColliding = true;
         TheCollidingObject = other;
+        AllCollidingObjects.Add(other);
     }
 
     private void OnTriggerExit(Collider other)
     {
-        IsColliding = false;
-        TheCollidingObject = null;
+        //Destroyed Ones Never Leave, So They Are Dropped Here Too
+        AllCollidingObjects.RemoveAll(c => c == other || c == null);
+        IsColliding = AllCollidingObjects.Count > 0;
+        TheCollidingObject = IsColliding == true ? AllCollidingObjects[AllCollidingObjects.Count - 1] : null;
     }
 }

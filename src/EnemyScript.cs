@@ -17,7 +17,7 @@ public class EnemyScript : MonoBehaviour
 
     public GameObject MainCamera;
 
-    private bool CanTryAnotherAttack;
+    private bool CanTryAnotherAttack = true;
 
     public void RagdollDeleteThisEnemy()
     {
@@ -106,7 +106,7 @@ public class EnemyScript : MonoBehaviour
         Vector3 Direction = new Vector3(TheNormalizedCheckDir.x, 0, TheNormalizedCheckDir.z);
 
 
-        Vector3 TheWeightedDirection = Vector3.Slerp(Direction, new Vector3(this.transform.position.x, 0, this.transform.position.z), 0.1f);
+        Vector3 TheWeightedDirection = Vector3.Slerp(Direction, new Vector3(this.transform.forward.x, 0, this.transform.forward.z), 0.1f);
 
 
         if (Vector3.Dot(this.transform.forward, TheNormalizedCheckDir) > 0)
@@ -124,8 +124,11 @@ public class EnemyScript : MonoBehaviour
 
                     return;
                 }
-                else if (AllHealthbarsObject.GetComponent<AllHealthbarsScript>().TryAndDamageStamina(20, false)==true) //If In Melelee Range, Try And Attack The Player
+                else if (CanTryAnotherAttack == true && AllHealthbarsObject.GetComponent<AllHealthbarsScript>().TryAndDamageStamina(20, false)==true) //If In Melelee Range, Try And Attack The Player
                 {
+                    //The Attack Animation's Event Allows The Next One
+                    CanTryAnotherAttack = false;
+
                     //Animations
                     if (EnemyModelObject != null)
                         EnemyModelObject.GetComponent<Animator>().SetBool("IsAttack", true);

@@ -36,9 +36,9 @@ public class HealthbarScript : MonoBehaviour
         else
         {
             Vector3 TheRelativePosition = (transform.position - MainCamera.transform.position);
-            // Only x and z come from the camera offset; y is the bar's own height, so the bar does
-            // not tilt with camera pitch.
-            Vector3 FlattenedPosition = new Vector3(TheRelativePosition.x, transform.position.y, TheRelativePosition.z);
+            // Only x and z come from the camera offset, with no height, so the bar does not tilt
+            // with camera pitch.
+            Vector3 FlattenedPosition = new Vector3(TheRelativePosition.x, 0, TheRelativePosition.z);
             if (DoLookAtCamera == true)
             {
                 transform.forward = FlattenedPosition;

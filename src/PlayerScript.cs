@@ -307,11 +307,12 @@ public class PlayerScript : MonoBehaviour
 
         Vector2 LeftStick = new Vector2(0, 0);
         Vector2 RightStick = new Vector2(0, 0);
-        LeftStick.x = Gamepad.current.leftStick.x.ReadValue();
-        LeftStick.y = Gamepad.current.leftStick.y.ReadValue();
+        // With no gamepad connected, or one unplugged in play, every control reads as released.
+        LeftStick.x = Gamepad.current?.leftStick.x.ReadValue() ?? 0;
+        LeftStick.y = Gamepad.current?.leftStick.y.ReadValue() ?? 0;
 
-        RightStick.x = Gamepad.current.rightStick.x.ReadValue();
-        RightStick.y = Gamepad.current.rightStick.y.ReadValue();
+        RightStick.x = Gamepad.current?.rightStick.x.ReadValue() ?? 0;
+        RightStick.y = Gamepad.current?.rightStick.y.ReadValue() ?? 0;
 
         Vector2 CameraTurn = new Vector2(RightStick.x, RightStick.y);
 
@@ -383,7 +384,7 @@ public class PlayerScript : MonoBehaviour
 
 
 
-        if (TriangleButton.UpdateGetWhenPressed(Gamepad.current.buttonNorth.isPressed) == true)
+        if (TriangleButton.UpdateGetWhenPressed(Gamepad.current?.buttonNorth.isPressed == true) == true)
         {
             // Resting only works within the prompt window, meaning the player is still inside a
             // shrine's collider.
@@ -412,18 +413,18 @@ public class PlayerScript : MonoBehaviour
 
         if (IsMapOpen == true)
         {
-            if (DpadLeft.UpdateGetWhenPressed(Gamepad.current.dpad.left.isPressed) == true)
+            if (DpadLeft.UpdateGetWhenPressed(Gamepad.current?.dpad.left.isPressed == true) == true)
             {
                 GameManager.GetComponent<gamemanager>().SelectNextShrine(false);
             }
 
-            if (DpadRight.UpdateGetWhenPressed(Gamepad.current.dpad.right.isPressed) == true)
+            if (DpadRight.UpdateGetWhenPressed(Gamepad.current?.dpad.right.isPressed == true) == true)
             {
                 GameManager.GetComponent<gamemanager>().SelectNextShrine(true);
             }
 
 
-            if (XButton.UpdateGetWhenPressed(Gamepad.current.buttonSouth.isPressed) == true)
+            if (XButton.UpdateGetWhenPressed(Gamepad.current?.buttonSouth.isPressed == true) == true)
             {
                 // Teleports to whichever shrine the gamemanager currently has selected with the
                 // d-pad.
@@ -459,7 +460,7 @@ public class PlayerScript : MonoBehaviour
 
 
 
-        if (R3Button.UpdateGetWhenPressed(Gamepad.current.rightStickButton.isPressed) == true)
+        if (R3Button.UpdateGetWhenPressed(Gamepad.current?.rightStickButton.isPressed == true) == true)
         {
 
             // The list is rebuilt on each toggle so lock-on sees enemies that appeared since the
@@ -468,7 +469,7 @@ public class PlayerScript : MonoBehaviour
             DoLockon = !DoLockon;
         }
 
-        if (L3Button.UpdateGetWhenPressed(Gamepad.current.leftStickButton.isPressed) == true)
+        if (L3Button.UpdateGetWhenPressed(Gamepad.current?.leftStickButton.isPressed == true) == true)
         {
             IsHorseMovementMode = !IsHorseMovementMode;
         }
@@ -500,7 +501,7 @@ public class PlayerScript : MonoBehaviour
             RefreshEnemyList();
         }
 
-        if (SelectButton.UpdateGetWhenPressed(Gamepad.current.selectButton.isPressed) == true)
+        if (SelectButton.UpdateGetWhenPressed(Gamepad.current?.selectButton.isPressed == true) == true)
         {
             IsMapOpen = !IsMapOpen;
         }
@@ -513,14 +514,14 @@ public class PlayerScript : MonoBehaviour
         // second.
         if (AllHealthbarsObject.GetComponent<AllHealthbarsScript>().StatsDataObject.GetComponent<StatsDataScript>().CurrentStamina > 20)
         {
-            if (Gamepad.current.leftShoulder.isPressed == true)
+            if (Gamepad.current?.leftShoulder.isPressed == true)
             {
                 AllHealthbarsObject.GetComponent<AllHealthbarsScript>().StatsDataObject.GetComponent<StatsDataScript>().CurrentStamina = AllHealthbarsObject.GetComponent<AllHealthbarsScript>().StatsDataObject.GetComponent<StatsDataScript>().CurrentStamina - (Time.deltaTime * 5);
             }
 
 
-            GetComponent<Animator>().SetBool("IsAttack", Gamepad.current.rightShoulder.isPressed);
-            GetComponent<Animator>().SetBool("IsBlock", Gamepad.current.leftShoulder.isPressed);
+            GetComponent<Animator>().SetBool("IsAttack", Gamepad.current?.rightShoulder.isPressed == true);
+            GetComponent<Animator>().SetBool("IsBlock", Gamepad.current?.leftShoulder.isPressed == true);
         }
         else
         {
@@ -529,16 +530,16 @@ public class PlayerScript : MonoBehaviour
         }
 
 
-        if (Gamepad.current.leftShoulder.isPressed == false)
+        if (Gamepad.current?.leftShoulder.isPressed != true)
         {
             IsBlocking = false;
         }
 
         GetComponent<Animator>().SetFloat("RunSpeed", runspeed);
 
-        GetComponent<Animator>().SetBool("IsRoll", Gamepad.current.buttonEast.isPressed);
-        GetComponent<Animator>().SetBool("IsJump", Gamepad.current.buttonSouth.isPressed);
-        GetComponent<Animator>().SetBool("IsDrink", Gamepad.current.buttonWest.isPressed);
+        GetComponent<Animator>().SetBool("IsRoll", Gamepad.current?.buttonEast.isPressed == true);
+        GetComponent<Animator>().SetBool("IsJump", Gamepad.current?.buttonSouth.isPressed == true);
+        GetComponent<Animator>().SetBool("IsDrink", Gamepad.current?.buttonWest.isPressed == true);
         GetComponent<Animator>().SetBool("IsRest", IsRestToggle);
 
     }

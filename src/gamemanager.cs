@@ -152,6 +152,12 @@ public class gamemanager : MonoBehaviour
         RefreshShrinesArray();
         GetActiveShrinesArray();
 
+        //No Shrine Activated Yet, So Nothing To Select
+        if (AllActiveShrines.Length == 0)
+        {
+            return;
+        }
+
         if (IsNextPositiveIndex==true)
         {
             if (ActiveShrineCurrent+1 < AllActiveShrines.Length)

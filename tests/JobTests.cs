@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 // The scene and its engine stand-in are shared by the whole process, so tests run one at a time.
@@ -78,6 +79,11 @@ public class JobTests
         SoulslikeScene S = StartGame();
         S.Play("60 leftStick=0,1");
         Near(new Vector3(0, 0, 4), S.PlayerContainer.transform.position);
+
+        // An unplugged gamepad reads as released: the player stops running.
+        Gamepad.current = null;
+        EngineLoop.RunFrame();
+        Assert.Equal(0, S.Player.GetComponent<Animator>().GetFloat("RunSpeed"));
     }
 
     [Fact]
@@ -118,7 +124,7 @@ public class JobTests
         SoulslikeScene S = StartGame();
         StatsDataScript EnemyStats = StatsOf(MeetEnemy(S).GetComponent<EnemyScript>().AllHealthbarsObject);
         float Stamina = S.PlayerStats.CurrentStamina;
-        S.Play("1 rightShoulder");
+        S.Play("2 rightShoulder");
         // Strength 5 and the sample weapon give 40 physical and 10 fire; the enemy has no defence.
         Near(50, EnemyStats.CurrentHealth);
         Near(Stamina - 20, S.PlayerStats.CurrentStamina);
@@ -138,7 +144,7 @@ public class JobTests
         S.Play("1 rightShoulder");
         S.Play("1");
         S.Play("1 rightShoulder");
-        S.Play("2");
+        S.Play("3");
         Assert.True(TheEnemy == null);
         Assert.Single(GameObject.FindGameObjectsWithTag("Ragdoll"));
         Assert.Equal("XP: 100", S.ThePlayerScript.HeldXPPointsTextDisplay.text);
@@ -149,7 +155,7 @@ public class JobTests
     {
         SoulslikeScene S = StartGame();
         float[] Hit = { 20, 35, 0, 0, 0, 0, 0, 0, 0 };
-        S.Play("1 leftShoulder");
+        S.Play("2 leftShoulder");
         float Stamina = S.PlayerStats.CurrentStamina;
         S.ThePlayerScript.AttackPlayer(Hit);
         Near(100, S.PlayerStats.CurrentHealth);
@@ -171,7 +177,7 @@ public class JobTests
     {
         SoulslikeScene S = StartGame();
         S.PlayerStats.CurrentHealth = 30;
-        S.Play("1 buttonWest");
+        S.Play("2 buttonWest");
         Near(80, S.PlayerStats.CurrentHealth);
         S.Play("1 buttonEast buttonSouth");
         Assert.True(S.Player.GetComponent<Animator>().GetBool("IsRoll"));
@@ -200,6 +206,20 @@ public class JobTests
         MeetEnemy(S);
         S.Play("2");
         // 20 physical less Strength 5's 7.5 defence, and 35 fire.
+        Near(100 - 12.5 - 35, S.PlayerStats.CurrentHealth);
+
+        // The attack's event lets the enemy attack again, each time for its stamina.
+        S.Play("2");
+        Near(100 - 2 * (12.5 + 35), S.PlayerStats.CurrentHealth);
+
+        // Another body passing through the enemy's attack box leaves the player in it.
+        S.PlayerStats.CurrentHealth = 100;
+        GameObject Passer = new GameObject("Passer");
+        Passer.AddComponent<BoxCollider>();
+        Passer.transform.position = Enemy().GetComponent<EnemyScript>().AttackColliderBoxObject.transform.position;
+        S.Play("1");
+        Passer.transform.position = new Vector3(50, 0, 50);
+        S.Play("1");
         Near(100 - 12.5 - 35, S.PlayerStats.CurrentHealth);
     }
 
@@ -232,6 +252,10 @@ public class JobTests
     public void TheMapStepsThroughActiveShrinesAndTravels()
     {
         SoulslikeScene S = StartGame();
+        // With no shrine activated there is nothing to select.
+        S.GameManager.SelectNextShrine(false);
+        Assert.Equal(0, S.GameManager.ShrineCurrentSelection);
+
         S.Shrines[0].IsActivated = true;
         S.Shrines[2].IsActivated = true;
         S.Play("1 selectButton");
@@ -332,12 +356,8 @@ public class JobTests
         Assert.True(Mine.GetComponent<GetTheNetworkIdentityScript>().TheIsLocalPlayerBool);
         Near(S.Player.transform.position, Mine.transform.position);
         Assert.False(Multiplayer.TheDisplayAllhealthbarsObject.activeSelf);
-        Assert.Equal(5, StatsOf(Multiplayer.TheDisplayAllhealthbarsObject).Vigor);
-        Assert.Equal(1, Multiplayer.PlayerGhostObject.GetComponent<Animator>().GetFloat("RunSpeed"));
-        GameObject Ghost = GameObject.FindGameObjectWithTag("EnemyGhost");
-        Near(Enemy().transform.position, Ghost.transform.position);
-        S.Play("13");
-        Assert.True(Ghost == null);
+        // The host's broadcast goes to the other players only: no ghost of its own enemy.
+        Assert.Empty(GameObject.FindGameObjectsWithTag("EnemyGhost"));
 
         GameObject Other = UnityEngine.Object.Instantiate(S.NetworkManager.playerPrefab);
         S.Play("2");
@@ -354,11 +374,18 @@ public class JobTests
     {
         SoulslikeScene S = new SoulslikeScene();
         S.NetworkManager.StartClient();
-        S.Play("15");
+        S.Play("15 leftStick=0,1");
         AMultiplayerObjectScript Multiplayer = GameObject.FindGameObjectWithTag("NetworkPlayer").GetComponent<AMultiplayerObjectScript>();
         Assert.True(Multiplayer.isClientOnly);
         Assert.True(Multiplayer.isLocalPlayer);
+        // The stand-in runs the command where it is called: the receiver is this same object.
         Assert.Equal(100, StatsOf(Multiplayer.TheDisplayAllhealthbarsObject).CurrentHealth);
+        Assert.Equal(5, StatsOf(Multiplayer.TheDisplayAllhealthbarsObject).Vigor);
+        Assert.Equal(1, Multiplayer.PlayerGhostObject.GetComponent<Animator>().GetFloat("RunSpeed"));
+        GameObject Ghost = GameObject.FindGameObjectWithTag("EnemyGhost");
+        Near(Enemy().transform.position, Ghost.transform.position);
+        S.Play("13");
+        Assert.True(Ghost == null);
     }
 
     [Fact]

@@ -377,14 +377,16 @@ namespace UnityEngine
         Dictionary<string, bool> Bools = new Dictionary<string, bool>();
         Dictionary<string, bool> BoolsLastFrame = new Dictionary<string, bool>();
         List<string[]> Events = new List<string[]>();
+        List<string> EventsDue = new List<string>();
 
         public void SetFloat(string name, float value) { Floats[name] = value; }
         public void SetBool(string name, bool value) { Bools[name] = value; }
         public float GetFloat(string name) { return Floats.TryGetValue(name, out float value) ? value : 0; }
         public bool GetBool(string name) { return Bools.TryGetValue(name, out bool value) && value; }
 
-        // Stands in for a clip's AnimationEvent: once the bool parameter turns true, the function
-        // is sent to this object's behaviours at the end of the frame.
+        // Stands in for a clip's AnimationEvent: once the bool parameter turns true, the clip plays
+        // for one frame and the function is sent to this object's behaviours at the end of the next
+        // frame, whatever the bool is then.
         public void AddAnimationEvent(string parameter, string functionName)
         {
             Events.Add(new string[] { parameter, functionName });
@@ -392,7 +394,8 @@ namespace UnityEngine
 
         internal void FireEvents()
         {
-            List<string> due = Events.FindAll(e => GetBool(e[0]) == true && BoolsLastFrame.GetValueOrDefault(e[0]) == false).ConvertAll(e => e[1]);
+            List<string> due = EventsDue;
+            EventsDue = Events.FindAll(e => GetBool(e[0]) == true && BoolsLastFrame.GetValueOrDefault(e[0]) == false).ConvertAll(e => e[1]);
             BoolsLastFrame = new Dictionary<string, bool>(Bools);
             foreach (string functionName in due)
             {
@@ -406,6 +409,7 @@ namespace UnityEngine
             copy.Floats = new Dictionary<string, float>(Floats);
             copy.Bools = new Dictionary<string, bool>(Bools);
             copy.BoolsLastFrame = new Dictionary<string, bool>();
+            copy.EventsDue = new List<string>();
             return copy;
         }
     }
