@@ -149,37 +149,36 @@ public class StatsDataScript : MonoBehaviour
     {
         // Example: Vigor 5, Strength 5 gives MaxHealth 100 and MaxStamina (1 + 5) * 10 = 60,
         // matching the defaults.
-        MaxHealth = (float)(Vigor * 20);
+        MaxHealth = Vigor * 20;
             //400 at 20 vigor
-        MaxStamina = (float)(((Vigor/5f)+Strength)*10);
+        MaxStamina = ((Vigor/5f)+Strength)*10;
         // Mana gains a twentieth of MaxStamina, so it depends on the line above being computed
         // first; at 60 stamina and Intelligence 0 this gives 3.
-        MaxMana = (float)((Intelligence * 7f)+(MaxStamina/20));
+        MaxMana = (Intelligence * 7f)+(MaxStamina/20);
         
-        PhysicalDefence = (float)(Strength*1.5f);
-        FireDefence = (float)(Elemental * 4);
+        PhysicalDefence = Strength*1.5f;
+        FireDefence = Elemental * 4;
             //200 at Elemental 50
-        IceDefence = (float)(Elemental * 3.8f);
+        IceDefence = Elemental * 3.8f;
             //190 at Elemental 50
-        LightningDefence = (float)(Elemental * 3.2f);
+        LightningDefence = Elemental * 3.2f;
             //160 at Elemental 50
-        MagicDefence = (float)(Intelligence*7);
+        MagicDefence = Intelligence*7;
             //350 at Intelligence 50
-        PoisonDefence = (float)((Cunning + Intelligence) * 2);
-        BleedDefence = (float)(Cunning * 3);
+        PoisonDefence = (Cunning + Intelligence) * 2;
+        BleedDefence = Cunning * 3;
             //150 at Cunning 50
-        CurseDefence = (float)(Mystical * 6.1f);
+        CurseDefence = Mystical * 6.1f;
             //~300 at Mystical 50
-        HolyDefence = (float)(Mystical * 7.9f);
+        HolyDefence = Mystical * 7.9f;
             //~400 at Mystical 50
     }
 
     void SetDamageFromEquipment(EquipmentStats e)
     {
-        float[] DamageFromItem = new float[9];
         // The nine entries are read by index in the order physical, fire, ice, lightning, magic,
         // poison, bleed, curse, holy.
-        DamageFromItem = e.CalculateEquipmentStats(Vigor, Strength, Elemental, Intelligence, Cunning, Mystical);
+        float[] DamageFromItem = e.CalculateEquipmentStats(Vigor, Strength, Elemental, Intelligence, Cunning, Mystical);
 
         // Only physical damage gets an attribute bonus on top of the item value; Strength 5 adds
         // 10.
