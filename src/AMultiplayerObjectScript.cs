@@ -93,7 +93,7 @@ public class AMultiplayerObjectScript : NetworkBehaviour
 
 
 
-    [Command] void CmdDoSyncTesterFloatArray(EnemyData[] TheEnemyData, PlayerData ThePlayerData)
+    [Command] void CmdDOSyncToServer(EnemyData[] TheEnemyData, PlayerData ThePlayerData)
     {
 
         DOSyncGeneral(TheEnemyData, ThePlayerData);
@@ -231,8 +231,8 @@ public class AMultiplayerObjectScript : NetworkBehaviour
             MainCamera = GameObject.FindGameObjectWithTag("MainCamera");
         }
 
-        Vector3 TheNormalizedCamDir = this.transform.position - MainCamera.transform.position;
-        Vector3 Direction2D = new Vector3(TheNormalizedCamDir.x, 0, TheNormalizedCamDir.z);
+        Vector3 TheDirectionFromCam = this.transform.position - MainCamera.transform.position;
+        Vector3 Direction2D = new Vector3(TheDirectionFromCam.x, 0, TheDirectionFromCam.z);
         TheDisplayAllhealthbarsObject.transform.forward = Direction2D;
 
 
@@ -249,7 +249,7 @@ public class AMultiplayerObjectScript : NetworkBehaviour
                 //Send Command To Server To Do This
                 if (isLocalPlayer == true)
                 {
-                    CmdDoSyncTesterFloatArray(GetAllEnemyDataAsArray(), GetTheLocalPlayerData());
+                    CmdDOSyncToServer(GetAllEnemyDataAsArray(), GetTheLocalPlayerData());
                 }
             }
             else

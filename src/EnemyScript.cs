@@ -62,8 +62,8 @@ public class EnemyScript : MonoBehaviour
             MainCamera = GameObject.FindGameObjectWithTag("MainCamera");
         }
 
-        Vector3 TheNormalizedCamDir = this.transform.position - MainCamera.transform.position;
-        Vector3 Direction2D = new Vector3(TheNormalizedCamDir.x, 0, TheNormalizedCamDir.z);
+        Vector3 TheDirectionFromCam = this.transform.position - MainCamera.transform.position;
+        Vector3 Direction2D = new Vector3(TheDirectionFromCam.x, 0, TheDirectionFromCam.z);
         AllHealthbarsObject.transform.forward = Direction2D;
 
 
@@ -102,18 +102,18 @@ public class EnemyScript : MonoBehaviour
 
 
         //For The Position
-        Vector3 TheNormalizedCheckDir = Player.transform.position - this.transform.position;
-        Vector3 Direction = new Vector3(TheNormalizedCheckDir.x, 0, TheNormalizedCheckDir.z);
+        Vector3 TheDirectionToPlayer = Player.transform.position - this.transform.position;
+        Vector3 Direction = new Vector3(TheDirectionToPlayer.x, 0, TheDirectionToPlayer.z);
 
 
         Vector3 TheWeightedDirection = Vector3.Slerp(Direction, new Vector3(this.transform.forward.x, 0, this.transform.forward.z), 0.1f);
 
 
-        if (Vector3.Dot(this.transform.forward, TheNormalizedCheckDir) > 0)
+        if (Vector3.Dot(this.transform.forward, TheDirectionToPlayer) > 0)
         {
-            if (TheNormalizedCheckDir.magnitude < 20)
+            if (TheDirectionToPlayer.magnitude < 20)
                 {
-                if (TheNormalizedCheckDir.magnitude > 2) //If Far Away, Just Go Towards
+                if (TheDirectionToPlayer.magnitude > 2) //If Far Away, Just Go Towards
                 {
                     this.transform.forward = TheWeightedDirection.normalized;
                     this.transform.Translate(Vector3.forward * Time.deltaTime * 2f, Space.Self);

@@ -199,11 +199,11 @@ public class gamemanager : MonoBehaviour
 
             EnemySpawnpointVisibility = !EnemySpawnpointVisibility;
 
-            GameObject[] AllEnemies = GameObject.FindGameObjectsWithTag("EnemySpawnPoint");
+            GameObject[] AllEnemySpawnPoints = GameObject.FindGameObjectsWithTag("EnemySpawnPoint");
 
-            for (int i = 0; i < AllEnemies.Length; i++)
+            for (int i = 0; i < AllEnemySpawnPoints.Length; i++)
             {
-                AllEnemies[i].GetComponent<MeshRenderer>().enabled = EnemySpawnpointVisibility;
+                AllEnemySpawnPoints[i].GetComponent<MeshRenderer>().enabled = EnemySpawnpointVisibility;
             }
         }
 
